@@ -107,14 +107,14 @@ namespace IngenicoLib
         /// <summary>
         /// For 0x90D the transaction is started again with the stored unique id, and a 0x820 answer
         /// from that start is followed by reloading the ticket. Every other code is only turned
-        /// into message text. The text is built from the result of that work, which is zero when no
+        /// into message text. The text is that of the restart's result, or of the given code when no
         /// restart happens.
         /// </summary>
         public static string HandleErrorCode(UInt32 errorCode)
         {
 
             UInt64 handle = 0;
-            UInt32 result = 0;
+            UInt32 result = errorCode;
             if (errorCode == 0x90d)
             {
                 // need to reload Transaction

@@ -3,6 +3,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using IngenicoLib;
 using Newtonsoft.Json;
 using ValneLio;
@@ -21,13 +22,13 @@ namespace ValneLio.Tests
         public ServiceFixture()
         {
             Console.SetIn(new StringReader(""));
-            Replies.Client.ReceiveTimeout = 200;
+            Replies.Client.ReceiveTimeout = 5000;
             new EosYazarKasaService().StartService();
-            for (int i = 0; i < 50; i++)
+            for (int i = 0; i < 4; i++)
             {
+                Thread.Sleep(300);
                 try { Send("VERSION"); break; } catch (SocketException) { }
             }
-            Replies.Client.ReceiveTimeout = 10000;
             Send(Pair);
         }
 

@@ -29,6 +29,8 @@ namespace ValneLio.Tests
         public void VoidAllVoidsAndClosesTheOpenTicket()
         {
             Assert.Equal(0, IngenicoSetup.DepartmentSaleTest(2));
+            IngenicoSetup.ActiveTransactionHandle = 0; // as after a restart: the register still holds the ticket
+            Assert.Equal(0, IngenicoSetup.DepartmentSaleTest(2));
             Assert.Equal(0U, IngenicoSetup.OnBnClickedButtonVoidAll());
             Assert.Matches(@"FIS IPTAL \*\*\*\s+FIS KAPANDI", printed.ToString());
             Assert.Equal(0UL, IngenicoSetup.ActiveTransactionHandle);
@@ -46,9 +48,9 @@ namespace ValneLio.Tests
         public void CardItemThenKredikartPaysAtTheBank()
         {
             Assert.Equal("INGENICO@E@OK@Eslesme Basarili", IngenicoSetup.TopluKalemSatisKrediKart(700, 5, 0, "869", "ASPIRIN"));
-            IngenicoSetup.Kredikart(700, 111, 2);
-            Assert.Contains("1 x 7.00", printed.ToString());
-            Assert.Matches(@"KREDI KARTI ÇINAR BANK 2 TAKSIT +7\.00[\s\S]*FIS KAPANDI", printed.ToString());
+            IngenicoSetup.Kredikart(3500, 111, 2);
+            Assert.Contains("5 x 7.00", printed.ToString());
+            Assert.Matches(@"KREDI KARTI ÇINAR BANK 2 TAKSIT +35\.00[\s\S]*FIS KAPANDI", printed.ToString());
         }
     }
 

@@ -76,6 +76,14 @@ namespace ValneLio.Tests
         }
 
         [Fact]
+        public void ARequestThatThrowsLeavesTheListenerRunning()
+        {
+            using (UdpClient client = new UdpClient())
+                client.Send(Encoding.ASCII.GetBytes("INGENICO SATIS"), 14, new IPEndPoint(IPAddress.Loopback, 11000));
+            Assert.Equal("VERSION@1.0.0.2", service.Send("VERSION"));
+        }
+
+        [Fact]
         public void UnknownRegisterTypeIsRefused()
         {
             Assert.Equal("HATA:G?nderdi?iniz Kasa T?r? Uyumlu De?ildir!", service.Send("HUGIN;SATIS"));
@@ -113,10 +121,10 @@ namespace ValneLio.Tests
         [Fact]
         public void CardSaleOfOneItemIsPaidAtTheBank()
         {
-            Assert.Equal(Ok, service.Send(Sale("1", Item("1", "480", "1", "SU"), "222")));
+            Assert.Equal(Ok, service.Send(Sale("1", Item("1", "480", "2", "SU"), "222")));
             string receipt = printed.ToString();
             Assert.Contains("%1 GIDA", receipt);
-            Assert.Matches(@"TOPLAM +4\.80\s+KREDI KARTI İPEK BANK 3 TAKSIT +4\.80[\s\S]*FIS KAPANDI", receipt);
+            Assert.Matches(@"TOPLAM +9\.60\s+KREDI KARTI İPEK BANK 3 TAKSIT +9\.60[\s\S]*FIS KAPANDI", receipt);
         }
 
         [Fact]
@@ -127,7 +135,7 @@ namespace ValneLio.Tests
             Assert.Matches(@"TOPLAM +15\.00\s+KREDI KARTI ÖZ KATILIM 3 TAKSIT +15\.00[\s\S]*FIS KAPANDI", printed.ToString());
 
             printed.GetStringBuilder().Clear();
-            service.Send(Sale("1", items, "999", "1500"));
+            Assert.Equal("INGENICO@E@HATA@Kredi Kart Hata  INGENICO@Z@HATA@0301 : Tanimsiz banka", service.Send(Sale("1", items, "999", "1500")));
             Assert.DoesNotContain("KREDI KARTI", printed.ToString());
             Assert.Matches(@"FIS IPTAL \*\*\*\s+FIS KAPANDI", printed.ToString());
         }
@@ -142,7 +150,8 @@ namespace ValneLio.Tests
         [Fact]
         public void RefusedItemRepliesWithTheRegisterError()
         {
-            string reply = service.Send(Sale("0", Item("10", "1000", "1", "ASPIRIN") + "," + Item("10", "0", "1", "BEDAVA")));
+            Assert.Equal("INGENICO@E@HATA@Departman Bulunamadi", service.Send(Sale("0", Item("18", "1000", "1", "ASPIRIN"))));
+            string reply = service.Send(Sale("0", Item("10", "0", "1", "BEDAVA") + "," + Item("10", "1000", "1", "ASPIRIN")));
             Assert.Equal("INGENICO@E@HATA@Nakit Sat?? Hata  INGENICO@Z@HATA@0202 : Tutar sifir olamaz", reply);
             Assert.Matches(@"TOPLAM +10\.00\s+NAKIT +10\.00[\s\S]*FIS KAPANDI", printed.ToString());
         }

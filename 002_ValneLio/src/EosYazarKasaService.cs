@@ -79,17 +79,27 @@ namespace ValneLio
               try {
                while (true)
                   {
+                try {
                       IPEndPoint RemoteIpEndPoint = new IPEndPoint(IPAddress.Parse("127.0.0.1"), 11000);
                 byte[] receiveBytes = udpClient.Receive(ref RemoteIpEndPoint);
                 string returnData = Encoding.ASCII.GetString(receiveBytes);
                 string host = RemoteIpEndPoint.Address.ToString().Split(':')[0];
                 PortDinle(Encoding.ASCII.GetString(receiveBytes, 0, receiveBytes.Length), host);
+                }
+                catch (Exception ex)
+                {
+                    Logger.LogDebug(ex.Message);
+                }
             }
 
               }
               catch (Exception ex)
               {
                   Logger.LogDebug(ex.Message);
+              }
+              finally
+              {
+                  udpClient.Close();
               }
         }
 
@@ -104,6 +114,7 @@ namespace ValneLio
             IPEndPoint sending_end_point = new IPEndPoint(send_to_address, 11101);
 
             sendSocket.SendTo(sendBuffer, sending_end_point);
+            sendSocket.Close();
         }
 
         void WorkerThreadFunc()

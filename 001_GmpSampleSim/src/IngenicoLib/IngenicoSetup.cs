@@ -262,11 +262,10 @@ namespace IngenicoLib
                     // and closes only when TotalReceiptPayment reaches the total.
                     stPaymentRequest[0].payAmount = (uint)0;
                     stPaymentRequest[0].payAmountCurrencyCode = CurrencyCode;
-                    GetPayment(stPaymentRequest, 1);
+                    resultCode = GetPayment(stPaymentRequest, 1);
                 }
             }
-            // The OK reply follows the item sale result. A failure inside GetPayment does not
-            // change it.
+            // The OK reply needs both the item sale and the payment to succeed.
             if (resultCode == 0)
                 Sonuc = "INGENICO@E@OK@Eslesme Basarili";
             else
@@ -532,11 +531,10 @@ namespace IngenicoLib
 
                 AddTrxHandles(CurrentInterface, trxHandle, isBackground);
                 // 0x820 means the device still holds an unfinished ticket. It is reloaded instead
-                // of printing a new header, but resultCode stays 0x820, so the close below then
-                // runs.
+                // of printing a new header, and the sale goes on with it when the reload succeeds.
                 if (resultCode == 0x820)
                 {
-                    ReloadTransaction();
+                    resultCode = ReloadTransaction();
                 }
                 else if (resultCode == 0)
                     resultCode = GmpSampleSim.GMPSmartDLL.FP3_TicketHeader(CurrentInterface, GetTransactionHandle(CurrentInterface), ticketType, 10000);
@@ -642,8 +640,8 @@ namespace IngenicoLib
 
 
         /// <summary>
-        /// Reads up to 8 tax rates and 12 departments, then appends one entry per department to the
-        /// static list. Entries are never removed, so calling it again adds duplicates. The rate is
+        /// Reads up to 8 tax rates and 12 departments, then fills the static list with one entry per
+        /// department, in place of the entries of an earlier call. The rate is
         /// divided by 100 with integer division. Example: a taxRate of 1800 becomes 18, which sale
         /// requests match against SATIS_KDV_ORANI.
         /// </summary>
@@ -658,6 +656,7 @@ namespace IngenicoLib
             numberOfTotalTaxRates = 0;
             GmpSampleSim.ST_DEPARTMENT[] departments = new GmpSampleSim.ST_DEPARTMENT[12];
             GmpSampleSim.ST_TAX_RATE[] taxRates = new GmpSampleSim.ST_TAX_RATE[8];
+            _Departman.Clear();
             // deptIndex is reused. It is an output here and then passed to FP3_GetDepartments,
             // which sets it to the count the loop below runs over.
             resultCode = GmpSampleSim.Json_GMPSmartDLL.FP3_GetTaxRates_Ex(CurrentInterface, startNumberOfTax, ref numberOfTotalTaxRates, ref deptIndex, ref taxRates, 8 - startNumberOfTax);
@@ -674,7 +673,7 @@ namespace IngenicoLib
           
 
             string szTxt = "";
-            for (int i = 0; i < deptIndex; i++)
+            for (int i = 0; resultCode == 0 && i < deptIndex; i++)
             {
                 Departman Departman = new Departman();
                 Departman.ILACADI = departments[i].szDeptName;
@@ -782,9 +781,10 @@ namespace IngenicoLib
 
         /// <summary>
         /// Finishes a cash sale with a zero amount, which leaves the amount to the device. The
-        /// receipt prints and closes only if the ticket ends up fully paid.
+        /// receipt prints and closes only if the ticket ends up fully paid. It returns GetPayment's
+        /// result.
         /// </summary>
-        public static void SatisBitir()
+        public static UInt32 SatisBitir()
         {
 
             UInt32 resultCode = 0;
@@ -802,7 +802,7 @@ namespace IngenicoLib
             stPaymentRequest[0].subtypeOfPayment = (uint)GmpSampleSim.ESubTypeOfPayment.SUBTYPE_OF_PAYMENT_NONE;
             stPaymentRequest[0].payAmount = (uint)Tutar;
             stPaymentRequest[0].payAmountCurrencyCode = CurrencyCode;
-            GetPayment(stPaymentRequest, 1);
+            return GetPayment(stPaymentRequest, 1);
 
         }
 
@@ -860,8 +860,8 @@ namespace IngenicoLib
 
 
         /// <summary>
-        /// The requested quantity is ignored and a count of 1 is sent. The StartTicket result is
-        /// overwritten by the item sale without a check. SaleInfo[0] is reset before the sale.
+        /// Sells one item on a new or open ticket without paying; the item is sent only when the
+        /// ticket is open. SaleInfo[0] is reset before the sale.
         /// </summary>
         public static string TopluKalemSatisKrediKart(Int32 SatisFiyat, Int32 SatisMiktar, Int32 departman, string barkod, string urunAdi)
         {
@@ -874,7 +874,7 @@ namespace IngenicoLib
             bool IsRefund = false;
 
             bool IsLoyaltyPoints = false;
-            UInt32 NumberOfPcs = 1;
+            UInt32 NumberOfPcs = (uint)SatisMiktar;
             byte UnitType = 0; // 1:KG, 2:GRAM, 3:PCS
             GmpSampleSim.ST_TICKET pTicket = new GmpSampleSim.ST_TICKET();
 
@@ -900,7 +900,8 @@ namespace IngenicoLib
 
             resultCode = StartTicket(GmpSampleSim.TTicketType.TProcessSale);
             pTicket.SaleInfo[0] = new GmpSampleSim.ST_SALEINFO();
-            resultCode = GmpSampleSim.Json_GMPSmartDLL.FP3_ItemSale(CurrentInterface, GetTransactionHandle(CurrentInterface), ref stItem, ref pTicket, 10000);
+            if (resultCode == 0)
+                resultCode = GmpSampleSim.Json_GMPSmartDLL.FP3_ItemSale(CurrentInterface, GetTransactionHandle(CurrentInterface), ref stItem, ref pTicket, 10000);
 
 
             if (resultCode != 0)
@@ -931,9 +932,9 @@ namespace IngenicoLib
         /// <summary>
         /// Pays the open ticket by card through the given bank's BKM id with TaksitAdet
         /// instalments. resultCode is only a holder for the amount here. The subtype is always
-        /// NONE, so the instalment count always comes from TaksitAdet.
+        /// NONE, so the instalment count always comes from TaksitAdet. It returns GetPayment's result.
         /// </summary>
-        public static void Kredikart(Int32 tutar,Int32 bankaId, Int32 TaksitAdet)
+        public static UInt32 Kredikart(Int32 tutar,Int32 bankaId, Int32 TaksitAdet)
         {
             UInt32 resultCode = 0;
             GmpSampleSim.ST_PAYMENT_REQUEST[] stPaymentRequest = new GmpSampleSim.ST_PAYMENT_REQUEST[1];
@@ -972,7 +973,7 @@ namespace IngenicoLib
 
             stPaymentRequest[0].payAmountCurrencyCode = 949;
 
-            GetPayment(stPaymentRequest, 1);
+            return GetPayment(stPaymentRequest, 1);
 
         }
 
@@ -1003,13 +1004,13 @@ namespace IngenicoLib
                 if (sonuc.Contains("Eslesme Basarili"))
                     GetDepartmans();
 
-                // The pair reply always reports OK with the bank list, even when pairing failed.
-                // The error text from pair() is replaced.
+                // The pair reply reports OK with the bank list, or HATA with the error text from
+                // pair().
                 IngenicoSetup.Islem IngenicoCevap = new IngenicoSetup.Islem();
                 IngenicoCevap.ISLEM_ADI = "Pair";
-                IngenicoCevap.ISLEM_DURUMU = "OK";
+                IngenicoCevap.ISLEM_DURUMU = sonuc.Contains("Eslesme Basarili") ? "OK" : "HATA";
                 IngenicoCevap.YAZARKASA_ADI = "INGENICO";
-                IngenicoCevap.ISLEM_MESAJ = TurkisCharekter("EŞLEŞME BAŞARILI");
+                IngenicoCevap.ISLEM_MESAJ = sonuc.Contains("Eslesme Basarili") ? TurkisCharekter("EŞLEŞME BAŞARILI") : sonuc;
                 IngenicoCevap.BANKA_BILGILERI = BankaGetir();
 
                 sonuc = JsonConvert.SerializeObject(IngenicoCevap);
@@ -1021,15 +1022,16 @@ namespace IngenicoLib
                 var info = JsonConvert.DeserializeObject<RootObjectSatis>(IngenicoClass);
                 if (info.SATIS.URUNLER.Count > 0)
                 {
+                    // A tax rate with no department, as before any pairing, refuses the whole sale.
+                    if (info.SATIS.URUNLER.Any(u => !_Departman.Any(b => b.IlACKDVORANI == Convert.ToInt32(u.SATIS_KDV_ORANI))))
+                        return "INGENICO@E@HATA@Departman Bulunamadi";
 
                     if (info.SATIS.SATIS_TIPI == "1")
                     {
                         if (info.SATIS.URUNLER.Count == 1)
                         {
                             var kdvoran = Convert.ToInt32(info.SATIS.URUNLER[0].SATIS_KDV_ORANI.ToString());
-                            // Takes the first department whose rate equals the item's tax rate. If
-                            // none matches, departman is null and the next DEPARTMANID read
-                            // throws.
+                            // Takes the first department whose rate equals the item's tax rate.
                             var departman = _Departman.Where(b => b.IlACKDVORANI == kdvoran).FirstOrDefault();
                             Int32 SatisFiyat = Convert.ToInt32(info.SATIS.URUNLER[0].SATIS_FIYAT);
                             Int32 SatisMiktar = Convert.ToInt32(info.SATIS.URUNLER[0].SATIS_MIKTAR);
@@ -1038,9 +1040,11 @@ namespace IngenicoLib
                             String urunAdi = info.SATIS.URUNLER[0].URUN_ADI.ToString();
 
                             sonuc = IngenicoSetup.TopluKalemSatis(SatisFiyat, SatisMiktar, departmanId, barkod, urunAdi);
-                            // A single card item is paid with its unit price. The multi-item
-                            // branch pays TOPLAM_TUTAR instead.
-                            IngenicoSetup.Kredikart(SatisFiyat, Convert.ToInt32(info.SATIS.BANKA_ID), Convert.ToInt32(info.SATIS.TAKSIT_SAYI));
+                            // A single card item is paid with its price times its quantity. The
+                            // multi-item branch pays TOPLAM_TUTAR instead.
+                            UInt32 odemeSonuc = IngenicoSetup.Kredikart(SatisFiyat * SatisMiktar, Convert.ToInt32(info.SATIS.BANKA_ID), Convert.ToInt32(info.SATIS.TAKSIT_SAYI));
+                            if (odemeSonuc != 0)
+                                sonuc = "INGENICO@E@HATA@Kredi Kart Hata " + DisplayErrorMessage(odemeSonuc);
 
                         }
                         else if (info.SATIS.URUNLER.Count > 1)
@@ -1054,9 +1058,13 @@ namespace IngenicoLib
                                 Int32 departmanId = Convert.ToInt32(departman.DEPARTMANID);
                                 String barkod = item.BARKOD.ToString();
                                 String urunAdi = item.URUN_ADI.ToString();
-                                sonuc = IngenicoSetup.TopluKalemSatis(SatisFiyat, SatisMiktar, departmanId, barkod, urunAdi);
+                                String kalemSonuc = IngenicoSetup.TopluKalemSatis(SatisFiyat, SatisMiktar, departmanId, barkod, urunAdi);
+                                if (!sonuc.StartsWith("INGENICO@E@HATA"))
+                                    sonuc = kalemSonuc;
                             }
-                            IngenicoSetup.Kredikart(Convert.ToInt32(info.SATIS.TOPLAM_TUTAR), Convert.ToInt32(info.SATIS.BANKA_ID), Convert.ToInt32(info.SATIS.TAKSIT_SAYI));
+                            UInt32 odemeSonuc = IngenicoSetup.Kredikart(Convert.ToInt32(info.SATIS.TOPLAM_TUTAR), Convert.ToInt32(info.SATIS.BANKA_ID), Convert.ToInt32(info.SATIS.TAKSIT_SAYI));
+                            if (odemeSonuc != 0)
+                                sonuc = "INGENICO@E@HATA@Kredi Kart Hata " + DisplayErrorMessage(odemeSonuc);
 
                         }
 
@@ -1093,12 +1101,16 @@ namespace IngenicoLib
                                 Int32 departmanId = Convert.ToInt32(departman.DEPARTMANID);
                                 String barkod = item.BARKOD.ToString();
                                 String urunAdi = item.URUN_ADI.ToString();
-                                sonuc = IngenicoSetup.TopluKalemSatis(SatisFiyat, SatisMiktar, departmanId, barkod, urunAdi);
+                                String kalemSonuc = IngenicoSetup.TopluKalemSatis(SatisFiyat, SatisMiktar, departmanId, barkod, urunAdi);
+                                if (!sonuc.StartsWith("INGENICO@E@HATA"))
+                                    sonuc = kalemSonuc;
 
                             }
 
 
-                                IngenicoSetup.SatisBitir();
+                                UInt32 odemeSonuc = IngenicoSetup.SatisBitir();
+                                if (odemeSonuc != 0)
+                                    sonuc = "INGENICO@E@HATA@Nakit Satış Hata " + DisplayErrorMessage(odemeSonuc);
                             }
 
 

@@ -16,10 +16,5 @@ namespace GmpSampleSim
             int length = Array.IndexOf(buffer, (byte)0);
             return Encoding.UTF8.GetString(buffer, 0, length < 0 ? buffer.Length : length);
         }
-
-        public static String SetEncoding(byte[] buffer)
-        {
-            return GetStringFromBytes(buffer);
-        }
     }
 }

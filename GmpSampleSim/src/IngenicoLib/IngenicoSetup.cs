@@ -86,7 +86,7 @@ namespace IngenicoLib
         {
             byte[] messageBuffer = new byte[256];
             GmpSampleSim.GMPSmartDLL.GetErrorMessage(errorCode, messageBuffer);
-            string Sonuc = " INGENICO@Z@HATA@" + errorCode.ToString("X2").PadLeft(4, '0') + " : " + GmpSampleSim.GMP_Tools.SetEncoding(messageBuffer);
+            string Sonuc = " INGENICO@Z@HATA@" + errorCode.ToString("X2").PadLeft(4, '0') + " : " + GmpSampleSim.GMP_Tools.GetStringFromBytes(messageBuffer);
 
             return Sonuc;
         }
@@ -573,7 +573,7 @@ namespace IngenicoLib
             {
                 byte[] posId = new byte[64];
                 GmpSampleSim.GMPSmartDLL.FP3_GetInterfaceID(InterfaceArray[cnt], posId, (UInt32)posId.Length);
-                String szText = InterfaceArray[cnt].ToString("X8") + "-" + GmpSampleSim.GMP_Tools.SetEncoding(posId);
+                String szText = InterfaceArray[cnt].ToString("X8") + "-" + GmpSampleSim.GMP_Tools.GetStringFromBytes(posId);
 
                 TreeNode tn = new TreeNode(szText);
                 tn.Tag = InterfaceArray[cnt];

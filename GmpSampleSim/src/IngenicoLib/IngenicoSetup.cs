@@ -166,7 +166,7 @@ namespace IngenicoLib
             String szName = "";
             String szBarcode = "";
             Int32 Amount = 100;
-            ushort CurrencyCode = 949;
+            ushort CurrencyCode = (ushort)GmpSampleSim.ECurrency.CURRENCY_TL;
             byte UnitType = 3; // 1:KG, 2:GRAM, 3:PCS
             UInt32 NumberOfPcs = 0;
             byte CountPrecition = 3;
@@ -229,7 +229,7 @@ namespace IngenicoLib
             // above 255 are truncated by the byte cast.
             stItem.deptIndex = (byte)departman;   // if department index is 0 then this is a PLU transaction and must have PLU index and PLU number // step will start from 1. if you are going to send 0 it will take Default Department which is 1 
             stItem.amount =  (uint)SatisFiyat;
-            stItem.currency = 949;   // if you are not sure then just send it as TL, otherwise ECR device will not display correct the total amount and payment amount 
+            stItem.currency = (ushort)GmpSampleSim.ECurrency.CURRENCY_TL;   // if you are not sure then just send it as TL, otherwise ECR device will not display correct the total amount and payment amount 
             stItem.count = (uint)SatisMiktar;  // this precision according to the Unit Type selection
             stItem.unitType = 0; // 1:KG, 2:GRAM, 3:PCS
             stItem.pluPriceIndex = 0; // not a plu transaction
@@ -249,7 +249,7 @@ namespace IngenicoLib
                 resultCode = GmpSampleSim.Json_GMPSmartDLL.FP3_ItemSale(CurrentInterface, GetTransactionHandle(CurrentInterface), ref stItem, ref pTicket, 10000);
                 if (resultCode == 0)
                 {
-                    ushort CurrencyCode = 949;
+                    ushort CurrencyCode = (ushort)GmpSampleSim.ECurrency.CURRENCY_TL;
                     GmpSampleSim.ST_PAYMENT_REQUEST[] stPaymentRequest = new GmpSampleSim.ST_PAYMENT_REQUEST[1];
                     for (int ctr = 0; ctr < stPaymentRequest.Length; ctr++)
                     {
@@ -260,7 +260,7 @@ namespace IngenicoLib
                     stPaymentRequest[0].subtypeOfPayment = (uint)GmpSampleSim.ESubTypeOfPayment.SUBTYPE_OF_PAYMENT_NONE;
                     // A zero pay amount leaves the payment figure to the device. GetPayment prints
                     // and closes only when TotalReceiptPayment reaches the total.
-                    stPaymentRequest[0].payAmount = (uint)0;
+                    stPaymentRequest[0].payAmount = 0;
                     stPaymentRequest[0].payAmountCurrencyCode = CurrencyCode;
                     resultCode = GetPayment(stPaymentRequest, 1);
                 }
@@ -423,7 +423,7 @@ namespace IngenicoLib
         private static string formatAmount(UInt32 amount, GmpSampleSim.ECurrency currency)
         {
             String szAmount = "";
-            szAmount = String.Format("{0}.{1:00}", (UInt32)(amount / 100), (UInt32)(amount % 100));
+            szAmount = String.Format("{0}.{1:00}", amount / 100, amount % 100);
             switch (currency)
             {
                 case GmpSampleSim.ECurrency.CURRENCY_NONE:
@@ -791,7 +791,7 @@ namespace IngenicoLib
 
             Int32 Tutar = 0;
 
-            ushort CurrencyCode = 949;
+            ushort CurrencyCode = (ushort)GmpSampleSim.ECurrency.CURRENCY_TL;
             GmpSampleSim.ST_PAYMENT_REQUEST[] stPaymentRequest = new GmpSampleSim.ST_PAYMENT_REQUEST[1];
             for (int ctr = 0; ctr < stPaymentRequest.Length; ctr++)
             {
@@ -826,7 +826,7 @@ namespace IngenicoLib
             stItem.subType = 0x00; 
             stItem.deptIndex = (byte)departman;   // if department index is 0 then this is a PLU transaction and must have PLU index and PLU number // step will start from 1. if you are going to send 0 it will take Default Department which is 1 
             stItem.amount =  (uint)SatisFiyat;
-            stItem.currency = 949;   // if you are not sure then just send it as TL, otherwise ECR device will not display correct the total amount and payment amount 
+            stItem.currency = (ushort)GmpSampleSim.ECurrency.CURRENCY_TL;   // if you are not sure then just send it as TL, otherwise ECR device will not display correct the total amount and payment amount 
             stItem.count = (uint)SatisMiktar;  // this precision according to the Unit Type selection
             stItem.unitType = 0; // 1:KG, 2:GRAM, 3:PCS
             stItem.pluPriceIndex = 0; // not a plu transaction
@@ -870,7 +870,7 @@ namespace IngenicoLib
             string Sonuc = "";
        
             UInt32 resultCode = 0;
-            ushort CurrencyCode = 949;
+            ushort CurrencyCode = (ushort)GmpSampleSim.ECurrency.CURRENCY_TL;
             bool IsRefund = false;
 
             bool IsLoyaltyPoints = false;
@@ -931,20 +931,18 @@ namespace IngenicoLib
         }
         /// <summary>
         /// Pays the open ticket by card through the given bank's BKM id with TaksitAdet
-        /// instalments. resultCode is only a holder for the amount here. The subtype is always
-        /// NONE, so the instalment count always comes from TaksitAdet. It returns GetPayment's result.
+        /// instalments. The subtype is always NONE, so the instalment count always comes from
+        /// TaksitAdet. It returns GetPayment's result.
         /// </summary>
         public static UInt32 Kredikart(Int32 tutar,Int32 bankaId, Int32 TaksitAdet)
         {
-            UInt32 resultCode = 0;
             GmpSampleSim.ST_PAYMENT_REQUEST[] stPaymentRequest = new GmpSampleSim.ST_PAYMENT_REQUEST[1];
             for (int ctr = 0; ctr < stPaymentRequest.Length; ctr++)
             {
                 stPaymentRequest[ctr] = new GmpSampleSim.ST_PAYMENT_REQUEST();
             }
 
-            ushort CurrencyCode = 949;
-            resultCode = (uint)tutar;
+            ushort CurrencyCode = (ushort)GmpSampleSim.ECurrency.CURRENCY_TL;
 
             stPaymentRequest[0].subtypeOfPayment = ((uint)GmpSampleSim.ESubTypeOfPayment.SUBTYPE_OF_PAYMENT_NONE);
 
@@ -959,19 +957,16 @@ namespace IngenicoLib
 
 
             stPaymentRequest[0].typeOfPayment = (uint)GmpSampleSim.ETypeOfPayment.PAYMENT_BKM;
-            stPaymentRequest[0].payAmount = resultCode;
+            stPaymentRequest[0].payAmount = (uint)tutar;
             stPaymentRequest[0].payAmountBonus = (uint)totalInstallmentSaleAmount;
 
             stPaymentRequest[0].payAmountCurrencyCode = CurrencyCode;
 
-            // The BKM id is cast to 16 bits. Values above 65535 wrap.
+            // The BKM id is cast to 16 bits through decimal, so values above 65535 throw.
             stPaymentRequest[0].bankBkmId = (UInt16)Convert.ToDecimal(bankaId);
             stPaymentRequest[0].numberOfinstallments = (UInt16)numberOfInstallment;
             stPaymentRequest[0].transactionFlag = 0x00;
             stPaymentRequest[0].BankPaymentUniqueId = GenerateUniqueId();
-
-
-            stPaymentRequest[0].payAmountCurrencyCode = 949;
 
             return GetPayment(stPaymentRequest, 1);
 
@@ -1035,7 +1030,7 @@ namespace IngenicoLib
                             var departman = _Departman.Where(b => b.IlACKDVORANI == kdvoran).FirstOrDefault();
                             Int32 SatisFiyat = Convert.ToInt32(info.SATIS.URUNLER[0].SATIS_FIYAT);
                             Int32 SatisMiktar = Convert.ToInt32(info.SATIS.URUNLER[0].SATIS_MIKTAR);
-                            Int32 departmanId = Convert.ToInt32(departman.DEPARTMANID);
+                            Int32 departmanId = departman.DEPARTMANID;
                             String barkod = info.SATIS.URUNLER[0].BARKOD.ToString();
                             String urunAdi = info.SATIS.URUNLER[0].URUN_ADI.ToString();
 
@@ -1055,7 +1050,7 @@ namespace IngenicoLib
                                 var departman = _Departman.Where(b => b.IlACKDVORANI == kdvoran).FirstOrDefault();
                                 Int32 SatisFiyat = Convert.ToInt32(item.SATIS_FIYAT);
                                 Int32 SatisMiktar = Convert.ToInt32(item.SATIS_MIKTAR);
-                                Int32 departmanId = Convert.ToInt32(departman.DEPARTMANID);
+                                Int32 departmanId = departman.DEPARTMANID;
                                 String barkod = item.BARKOD.ToString();
                                 String urunAdi = item.URUN_ADI.ToString();
                                 String kalemSonuc = IngenicoSetup.TopluKalemSatis(SatisFiyat, SatisMiktar, departmanId, barkod, urunAdi);
@@ -1082,7 +1077,7 @@ namespace IngenicoLib
                                 var departman = _Departman.Where(b => b.IlACKDVORANI == kdvoran).FirstOrDefault();
                                 Int32 SatisFiyat = Convert.ToInt32(info.SATIS.URUNLER[0].SATIS_FIYAT);
                                 Int32 SatisMiktar = Convert.ToInt32(info.SATIS.URUNLER[0].SATIS_MIKTAR);
-                                Int32 departmanId = Convert.ToInt32(departman.DEPARTMANID);
+                                Int32 departmanId = departman.DEPARTMANID;
                                 String barkod = info.SATIS.URUNLER[0].BARKOD.ToString();
                                 String urunAdi = info.SATIS.URUNLER[0].URUN_ADI.ToString();
 
@@ -1098,7 +1093,7 @@ namespace IngenicoLib
                                 var departman = _Departman.Where(b => b.IlACKDVORANI == kdvoran).FirstOrDefault();
                                 Int32 SatisFiyat = Convert.ToInt32(item.SATIS_FIYAT);
                                 Int32 SatisMiktar = Convert.ToInt32(item.SATIS_MIKTAR);
-                                Int32 departmanId = Convert.ToInt32(departman.DEPARTMANID);
+                                Int32 departmanId = departman.DEPARTMANID;
                                 String barkod = item.BARKOD.ToString();
                                 String urunAdi = item.URUN_ADI.ToString();
                                 String kalemSonuc = IngenicoSetup.TopluKalemSatis(SatisFiyat, SatisMiktar, departmanId, barkod, urunAdi);

@@ -84,7 +84,7 @@ namespace ValneLio
                 byte[] receiveBytes = udpClient.Receive(ref RemoteIpEndPoint);
                 string returnData = Encoding.ASCII.GetString(receiveBytes);
                 string host = RemoteIpEndPoint.Address.ToString().Split(':')[0];
-                PortDinle(Encoding.ASCII.GetString(receiveBytes, 0, receiveBytes.Length), host);
+                PortDinle(returnData, host);
                 }
                 catch (Exception ex)
                 {
